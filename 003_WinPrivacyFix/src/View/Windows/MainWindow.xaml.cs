@@ -1,0 +1,25 @@
+using System;
+using System.Windows;
+using System.Windows.Input;
+
+namespace WinPrivacyFix.View.Windows
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Forces commands to re-evaluate CanExecute after minimize, maximize or restore.
+        /// </summary>
+        private void Window_StateChanged(object sender, EventArgs e)
+        {
+            CommandManager.InvalidateRequerySuggested();
+        }
+    }
+}
