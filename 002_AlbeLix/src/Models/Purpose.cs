@@ -8,6 +8,13 @@ namespace AlbeLix.Models
         Website,
         Shop,
         Promotion,
-        Free
+        Free,
+        Trial,
+
+        /// <summary>
+        /// Other names of the website edition.
+        /// </summary>
+        WebsiteVersion = Website,
+        AdvertisementFunded = Website
     }
 }
