@@ -369,8 +369,8 @@ namespace CytaLin
 
             foreach (var prp in props)
             {
-                //Call recursively on all non-primitive types
-                if (prp.PropertyType.Module.ScopeName != "CommonLanguageRuntimeLibrary")
+                //Call recursively on all types outside the base library
+                if (prp.PropertyType.Module != typeof(object).Module)
                 {
                     // Only the direct parent type name is passed on, so deeper nesting shows just
                     // the nearest two type names, for example "Q.R.Name: x".

@@ -54,9 +54,8 @@ namespace CytaLin
                     var message = formatter?.Invoke(state, exception) ?? state?.ToString() ?? string.Empty;
                     if (eventId.Id != 0 || !string.IsNullOrEmpty(eventId.Name))
                     {
-                        // The format specifier is ignored by EventId, which has no IFormattable,
-                        // so this writes EventId.ToString() followed by "_" and the name.
-                        message = $"[{eventId:Id}_{eventId.Name}] {message}";
+                        // For example id 7 named "Start" gives "[7_Start] message".
+                        message = $"[{eventId.Id}_{eventId.Name}] {message}";
                     }
 
                     switch (logLevel)

@@ -54,8 +54,8 @@ namespace CytaLin.Logger
 
             _isUnlocked = false;
             _status = CytaLinStatus.Starting;
-            // Startup always passes ExclusiveLock.
-            StartupInternal(appInformation, new FileAppender.ExclusiveLock(), cytaLinLevel, target, bufferedLogItemsCount, maximumTargetCount, maximumTargetSize, loggerName);
+            // The first start locks the file exclusively; a restart keeps the model Restart stored.
+            StartupInternal(appInformation, _lockingModel ?? new FileAppender.ExclusiveLock(), cytaLinLevel, target, bufferedLogItemsCount, maximumTargetCount, maximumTargetSize, loggerName);
         }
 
         private void StartupInternal(AppInformation appInformation, FileAppender.LockingModelBase lockingModel, CytaLinLevel cytaLinLevel = CytaLinLevel.Info, object target = null,
@@ -125,11 +125,11 @@ namespace CytaLin.Logger
                 RollingStyle = RollingFileAppender.RollingMode.Size,
                 StaticLogFileName = true
             };
-            // ActivateOptions runs before PreserveLogFileNameExtension and LockingModel are set,
-            // so the file is opened with the appender's default settings.
-            _rollingFileAppender.ActivateOptions();
+            // PreserveLogFileNameExtension and LockingModel are set before ActivateOptions, which
+            // opens the file with them.
             _rollingFileAppender.PreserveLogFileNameExtension = true;
             _rollingFileAppender.LockingModel = _lockingModel;
+            _rollingFileAppender.ActivateOptions();
 
             _traceAppender = new TraceAppender
             {
@@ -215,7 +215,7 @@ namespace CytaLin.Logger
 
             Shutdown();
 
-            // The new locking model is dropped, because Startup always passes ExclusiveLock.
+            // Startup opens the file again with this locking model.
             _lockingModel = lockingModel;
 
             // The logger name is not passed, so a restarted logger always uses the default
