@@ -1,0 +1,142 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using AlbeLix.Models;
+using CytaLin;
+using CytaLin.Commons.Enumerations;
+using Microsoft.Extensions.Logging;
+using Xunit;
+
+namespace WinPrivacyFix.Tests.CytaLin;
+
+public class LogTests
+{
+    private static Log NewLog(string target, CytaLinLevel level = CytaLinLevel.Info, int buffered = 50, AppInformation appInformation = null) =>
+        new Log(appInformation, null, level, target, buffered, logSystemInformation: false, logAppInformation: appInformation != null);
+
+    private static string ReadWhenContains(string path, string text)
+    {
+        for (var i = 0; i < 100; i++)
+        {
+            if (File.Exists(path))
+            {
+                using var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete));
+                var content = reader.ReadToEnd();
+                if (content.Contains(text))
+                    return content;
+            }
+            Thread.Sleep(50);
+        }
+        return File.Exists(path) ? File.ReadAllText(path) : "";
+    }
+
+    [Fact]
+    public async Task Lines_reach_the_target_file_with_the_calling_class()
+    {
+        var path = TestEnvironment.NewTempPath(".log");
+        var log = NewLog(path);
+
+        log.Info("hello file");
+        await log.Flush();
+        log.Shutdown();
+
+        var line = ReadWhenContains(path, "hello file").Split('\n').Single(l => l.Contains("hello file"));
+        Assert.Contains("[INFO ]", line);
+        Assert.Contains($"({typeof(LogTests).FullName}", line);
+        Assert.Equal(CytaLinStatus.Terminated, log.Status);
+    }
+
+    [Fact]
+    public void Messages_below_the_level_are_dropped_and_the_buffer_keeps_the_newest()
+    {
+        var log = NewLog(TestEnvironment.NewTempPath(".log"), CytaLinLevel.Warn, buffered: 2);
+
+        log.Info("info");
+        log.Warn("warn 1");
+        log.Error("error 2");
+        log.Fatal("fatal 3");
+        var items = log.FetchBufferedLogItems();
+        log.Shutdown();
+
+        Assert.Equal(2, items.Count);
+        Assert.Contains("error 2", items[0]);
+        Assert.Contains("fatal 3", items[1]);
+    }
+
+    [Fact]
+    public async Task Unlock_releases_the_file_between_writes_and_Lock_holds_it_again()
+    {
+        var path = TestEnvironment.NewTempPath(".log");
+        var log = NewLog(path);
+
+        log.Unlock();
+        Assert.True(log.IsUnlocked);
+        log.Info("first");
+        await log.Flush();
+        ReadWhenContains(path, "first");
+        File.Delete(path);
+        log.Info("after delete");
+        await log.Flush();
+        // Minimal locking opens the file for each write, so the deleted file comes back.
+        Assert.Contains("after delete", ReadWhenContains(path, "after delete"));
+
+        log.Lock();
+        Assert.False(log.IsUnlocked);
+        log.Info("locked");
+        await log.Flush();
+        ReadWhenContains(path, "locked");
+        File.Delete(path);
+        log.Info("into the held file");
+        await log.Flush();
+        Thread.Sleep(300);
+        log.Shutdown();
+        // The exclusive lock keeps writing to the file it holds open.
+        Assert.False(File.Exists(path));
+    }
+
+    [Fact]
+    public void AppInformation_is_dumped_with_nested_and_additional_values()
+    {
+        var appInformation = new AppInformation { AppName = "TestApp", AppId = 5 };
+        appInformation.Features.TipScreen = true;
+        appInformation.AdditionalParameters["Year"] = "2026";
+
+        var log = new Log(appInformation, "9.9", CytaLinLevel.Info, TestEnvironment.NewTempPath(".log"), logSystemInformation: false);
+        var items = log.FetchBufferedLogItems();
+        log.Shutdown();
+
+        Assert.Contains(items, i => i.Contains("TorteTro-Version: 9.9"));
+        Assert.Contains(items, i => i.Contains("AppInformation.AppName: TestApp"));
+        Assert.Contains(items, i => i.Contains("AppInformation.AppId: 5"));
+        Assert.Contains(items, i => i.Contains("AppInformation.AppFeatures.TipScreen: True"));
+        Assert.Contains(items, i => i.Contains("AppInformation.AdditionalParameters.Year: 2026"));
+        Assert.Contains(items, i => i.Contains("Command-line arguments: "));
+    }
+
+    [Fact]
+    public void Microsoft_logger_maps_levels_and_writes_the_event_id()
+    {
+        var log = NewLog(TestEnvironment.NewTempPath(".log"));
+        var logger = log.AsMicrosoftLogger();
+
+        logger.LogDebug("hidden");
+        logger.LogWarning(new EventId(7, "Start"), "visible");
+        var items = log.FetchBufferedLogItems();
+        log.Shutdown();
+
+        Assert.False(logger.IsEnabled(LogLevel.Debug));
+        Assert.True(logger.IsEnabled(LogLevel.Information));
+        var line = Assert.Single(items);
+        Assert.Contains("[WARN ]", line);
+        Assert.Contains("[7_Start] visible", line);
+        Assert.Contains($"({typeof(LogTests).FullName}.", line);
+    }
+
+    [Fact]
+    public void Log_needs_app_information_or_a_target()
+    {
+        Assert.Throws<ArgumentException>(() => new Log(null, null));
+    }
+}
