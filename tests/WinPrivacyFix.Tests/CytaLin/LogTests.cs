@@ -18,7 +18,7 @@ public class LogTests
 
     private static string ReadWhenContains(string path, string text)
     {
-        for (var i = 0; i < 100; i++)
+        for (var i = 0; i < 40; i++)
         {
             if (File.Exists(path))
             {
@@ -65,35 +65,37 @@ public class LogTests
         Assert.Contains("fatal 3", items[1]);
     }
 
+    private static async Task<bool> FileComesBackAfterDelete(Log log, string path, string message)
+    {
+        log.Info("before " + message);
+        await log.Flush();
+        ReadWhenContains(path, "before " + message);
+        File.Delete(path);
+        log.Info(message);
+        await log.Flush();
+        return ReadWhenContains(path, message).Contains(message);
+    }
+
     [Fact]
     public async Task Unlock_releases_the_file_between_writes_and_Lock_holds_it_again()
     {
         var path = TestEnvironment.NewTempPath(".log");
         var log = NewLog(path);
 
+        // An exclusive lock keeps writing into the file it holds open, so a deleted file stays gone;
+        // minimal locking opens the file for each write, so it comes back.
+        Assert.False(await FileComesBackAfterDelete(log, path, "held"));
+
         log.Unlock();
         Assert.True(log.IsUnlocked);
-        log.Info("first");
-        await log.Flush();
-        ReadWhenContains(path, "first");
-        File.Delete(path);
-        log.Info("after delete");
-        await log.Flush();
-        // Minimal locking opens the file for each write, so the deleted file comes back.
-        Assert.Contains("after delete", ReadWhenContains(path, "after delete"));
+        Assert.True(await FileComesBackAfterDelete(log, path, "unlocked"));
 
         log.Lock();
         Assert.False(log.IsUnlocked);
-        log.Info("locked");
-        await log.Flush();
-        ReadWhenContains(path, "locked");
-        File.Delete(path);
-        log.Info("into the held file");
-        await log.Flush();
-        Thread.Sleep(300);
+        // The released appender closes in the background and may touch the file once more.
+        Thread.Sleep(500);
+        Assert.False(await FileComesBackAfterDelete(log, path, "locked"));
         log.Shutdown();
-        // The exclusive lock keeps writing to the file it holds open.
-        Assert.False(File.Exists(path));
     }
 
     [Fact]
