@@ -1,0 +1,17 @@
+namespace WinPrivacyFixLibrary.Enums
+{
+    /// <summary>
+    /// Groups of tweaks; the values index the main view's category order.
+    /// </summary>
+    public enum CategoryType
+    {
+        /// <summary>
+        /// Never changed by one-click.
+        /// </summary>
+        Uncategorized,
+        Essential,
+        Recommended,
+        App,
+        Advanced
+    }
+}
