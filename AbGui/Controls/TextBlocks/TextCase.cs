@@ -1,0 +1,9 @@
+namespace AbGui.Controls.TextBlocks
+{
+    public enum TextCase
+    {
+        Original,
+        AllLower,
+        AllUpper
+    }
+}
