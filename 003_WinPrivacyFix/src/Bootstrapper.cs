@@ -1,9 +1,16 @@
 using System;
+using System.Windows;
+using AbDefault;
+using AbLanguage.Interface;
 using AlbeLix.Models;
 using CytaLin.Commons.Interfaces;
 using Autofac;
 using Autofac.Core;
 using Easy.MessageHub;
+using WinPrivacyFix.Interfaces;
+using WinPrivacyFix.Services;
+using WinPrivacyFix.ViewModel.ViewModels;
+using WinPrivacyFix.ViewModel.ViewModels.Controls;
 
 namespace WinPrivacyFix
 {
@@ -12,6 +19,39 @@ namespace WinPrivacyFix
     /// </summary>
     internal static class Bootstrapper
     {
+        /// <summary>
+        ///     Registers the application's services and view models.
+        /// </summary>
+        public static IContainer BuildDiContainer()
+        {
+            var builder = new ContainerBuilder();
+
+            builder.RegisterType<MessageHub>().AsSelf().As<IMessageHub>().SingleInstance().OnActivated(SetupMessageHub);
+            builder.RegisterInstance(AbstractApplication.Log).As<ICytaLin>();
+            builder.RegisterInstance(AbstractApplication.Language).As<ILanguage>();
+            builder.RegisterInstance(AbstractApplication.AppInformation);
+            builder.RegisterInstance(App.Settings);
+            builder.RegisterInstance(Application.Current.Dispatcher);
+
+            builder.RegisterType<WinPrivacyService>().AsSelf().As<IStartable>().SingleInstance();
+            builder.RegisterType<AppVersionService>().SingleInstance();
+            // Created with the container, so its ShowWindowsWarning subscription exists from the start.
+            builder.RegisterType<AbMessageBoxService>().As<IMessageBoxService>().SingleInstance().AutoActivate();
+            builder.RegisterType<AbMessageBoxDisplayer>().As<IMessageBoxDisplayer>();
+            builder.RegisterType<AppResourceProvider>().As<IAppResourceProvider>();
+
+            builder.RegisterType<GeneralMessageBoxViewModel>();
+            builder.RegisterType<ActionObjectViewModel>();
+            builder.RegisterType<MainWindowViewModel>();
+            builder.RegisterType<MainViewModel>();
+            builder.RegisterType<SettingsViewModel>().WithParameter("userEmail", null);
+            builder.RegisterType<DevViewModel>();
+            builder.RegisterType<OneClickOptimizationViewModel>();
+            builder.RegisterType<WindowsWarningViewModel>();
+
+            return builder.Build();
+        }
+
         /// <summary>
         ///     Setup MessageHub with global event handler to log events
         /// </summary>

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace WinPrivacyFix.View.Dialogs;
+
+public partial class WindowsWarningView : UserControl
+{
+    public WindowsWarningView()
+    {
+        InitializeComponent();
+    }
+}
