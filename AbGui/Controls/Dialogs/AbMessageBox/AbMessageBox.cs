@@ -12,7 +12,7 @@ namespace AbGui.Controls.Dialogs.AbMessageBox
         /// completes with the result the control's DataContext reports through ButtonClicked, or with
         /// Cancel when the window is closed otherwise.
         /// </summary>
-        /// <param name="onlyPassedUserControl">Show the control alone, without a window frame.</param>
+        /// <param name="onlyPassedUserControl">Show the control in a plain tool window frame.</param>
         public static Task<MessageBoxResult> ShowInternalAsync(UserControl userControl, Style customBorderStyle = null, bool onlyPassedUserControl = false)
         {
             var completion = new TaskCompletionSource<MessageBoxResult>();
@@ -26,7 +26,8 @@ namespace AbGui.Controls.Dialogs.AbMessageBox
                     Content = customBorderStyle == null ? userControl : new Border { Style = customBorderStyle, Child = userControl },
                     SizeToContent = SizeToContent.WidthAndHeight,
                     WindowStartupLocation = owner == null ? WindowStartupLocation.CenterScreen : WindowStartupLocation.CenterOwner,
-                    WindowStyle = onlyPassedUserControl ? WindowStyle.None : WindowStyle.ToolWindow,
+                    Title = owner?.Title,
+                    WindowStyle = onlyPassedUserControl ? WindowStyle.ToolWindow : WindowStyle.SingleBorderWindow,
                     ResizeMode = ResizeMode.NoResize,
                     ShowInTaskbar = false
                 };
