@@ -113,6 +113,9 @@ namespace WinPrivacyFix
                 var messageHub = scope.Resolve<Easy.MessageHub.IMessageHub>();
                 messageHub.Subscribe<ShowTipFeatureLimitationScreen>(ShowTipFeatureLimitationScreen);
                 messageHub.Subscribe<WinPrivacyServiceInitialized>(x => { loading = false; });
+                // Started only now, so WinPrivacyServiceInitialized cannot be published before the app listens.
+                foreach (var startable in scope.Resolve<IEnumerable<IStartable>>())
+                    startable.Start();
 
                 while (loading)
                 {

@@ -20,7 +20,8 @@ namespace WinPrivacyFix
     internal static class Bootstrapper
     {
         /// <summary>
-        ///     Registers the application's services and view models.
+        ///     Registers the application's services and view models. WinPrivacyService is started by
+        ///     the app once it listens for WinPrivacyServiceInitialized.
         /// </summary>
         public static IContainer BuildDiContainer()
         {
@@ -49,7 +50,7 @@ namespace WinPrivacyFix
             builder.RegisterType<OneClickOptimizationViewModel>();
             builder.RegisterType<WindowsWarningViewModel>();
 
-            return builder.Build();
+            return builder.Build(Autofac.Builder.ContainerBuildOptions.IgnoreStartableComponents);
         }
 
         /// <summary>

@@ -16,8 +16,8 @@ using WinPrivacyFixLibrary.Enums;
 namespace WinPrivacyFix.Services;
 
 /// <summary>
-/// Autofac calls Start once the container is built; message subscriptions are set up earlier, in
-/// the constructor.
+/// The app calls Start once it listens for WinPrivacyServiceInitialized; message subscriptions are
+/// set up earlier, in the constructor.
 /// </summary>
 public sealed class WinPrivacyService : IStartable
 {
