@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Controls;
+using Autofac;
+using WinPrivacyFix.ViewModel.ViewModels;
 
 namespace WinPrivacyFix.View.Views
 {
@@ -8,11 +11,12 @@ namespace WinPrivacyFix.View.Views
     public partial class MainView : UserControl
     {
         /// <summary>
-        /// Only loads the XAML; this code-behind holds no logic of its own.
+        /// Loads the XAML and takes the view model from the app's container.
         /// </summary>
         public MainView()
         {
             InitializeComponent();
+            DataContext = ((App)Application.Current).DiContainer.Resolve<MainViewModel>();
         }
     }
 }

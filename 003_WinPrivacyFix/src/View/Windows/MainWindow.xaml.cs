@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using Autofac;
+using WinPrivacyFix.ViewModel.ViewModels;
 
 namespace WinPrivacyFix.View.Windows
 {
@@ -12,6 +14,7 @@ namespace WinPrivacyFix.View.Windows
         public MainWindow()
         {
             InitializeComponent();
+            DataContext = ((App)Application.Current).DiContainer.Resolve<MainWindowViewModel>();
         }
 
         /// <summary>
