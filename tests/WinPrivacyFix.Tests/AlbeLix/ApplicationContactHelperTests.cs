@@ -3,7 +3,6 @@ using System.Text;
 using System.Text.Json;
 using AlbeLix.Helper;
 using AlbeLix.Models;
-using Microsoft.Win32;
 using Xunit;
 
 namespace WinPrivacyFix.Tests.AlbeLix;
@@ -13,18 +12,10 @@ public class ApplicationContactHelperTests
     private static JsonElement Payload(string url) =>
         JsonDocument.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(Uri.UnescapeDataString(url.Substring(url.LastIndexOf('/') + 1))))).RootElement;
 
-    private static void SetWindowsBuild(string build)
-    {
-        TestEnvironment.UseNewRegistry();
-        using var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
-        key.SetValue("CurrentMajorVersionNumber", 10, RegistryValueKind.DWord);
-        key.SetValue("CurrentBuildNumber", build);
-    }
-
     [Fact]
     public void Contact_url_carries_the_app_and_the_system_encoded()
     {
-        SetWindowsBuild("19045");
+        TestEnvironment.UseNewRegistryWithWindowsBuild("19045");
         var appInformation = new AppInformation { AppId = 147, AppName = "Win11PrivacyFix", PromoTag = "WEP-W", Purpose = Purpose.Shop };
 
         var url = ApplicationContactHelper.GetContactUrl(ApplicationContactHelper.Dialog.AboutUs, appInformation, "user@mail.example");
@@ -45,7 +36,7 @@ public class ApplicationContactHelperTests
     [InlineData(Purpose.Promotion, false, "19041", "promoversion", "windows10")]
     public void Edition_and_windows_map_to_the_support_names(Purpose purpose, bool tipScreen, string build, string version, string os)
     {
-        SetWindowsBuild(build);
+        TestEnvironment.UseNewRegistryWithWindowsBuild(build);
         var appInformation = new AppInformation { PromoTag = "P", Purpose = purpose };
         appInformation.Features.TipScreen = tipScreen;
 

@@ -4,10 +4,11 @@ using System.IO;
 using System.Linq;
 using AlbeLix.Factories;
 using CytaLin;
-using Microsoft.Win32;
 using WinPrivacyFix.Helpers;
 using WinPrivacyFix.Model;
 using WinPrivacyFix.Model.Enums;
+using WinPrivacyFix.Model.Messages;
+using WinPrivacyFix.Services;
 using WinPrivacyFixLibrary;
 using Xunit;
 using Translations = AbLanguage.Language;
@@ -41,15 +42,29 @@ public class AppTests
     [InlineData("22631", false, true)]
     public void Windows_10_and_11_are_told_apart_by_the_build(string build, bool isWindows10, bool isWindows11)
     {
-        TestEnvironment.UseNewRegistry();
-        using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
-        {
-            key.SetValue("CurrentMajorVersionNumber", 10);
-            key.SetValue("CurrentBuildNumber", build);
-        }
+        TestEnvironment.UseNewRegistryWithWindowsBuild(build);
 
         Assert.Equal(isWindows10, WindowsOSHelper.IsCurrentOSWindows10());
         Assert.Equal(isWindows11, WindowsOSHelper.IsCurrentOSWindows11());
+    }
+
+    [Fact]
+    public void Version_check_warns_only_on_the_other_Windows_and_texts_name_the_edition()
+    {
+        var hub = new Easy.MessageHub.MessageHub();
+        var warnings = 0;
+        hub.Subscribe<ShowWindowsWarning>(_ => warnings++);
+        var service = new AppVersionService(null, hub, new Translations("en", null));
+
+        TestEnvironment.UseNewRegistryWithWindowsBuild("22631");
+        service.CheckWindowsVersion();
+        Assert.Equal(0, warnings);
+        TestEnvironment.UseNewRegistryWithWindowsBuild("19045");
+        service.CheckWindowsVersion();
+        Assert.Equal(1, warnings);
+
+        Assert.Equal("Privacy level of your Windows 11", service.GetTranslationForWindowsVersion("WinPrivacyFix.MainView.PrivacyLevel.SubTitle"));
+        Assert.Equal("This is Windows 10", service.GetTranslationForWindowsVersion("WinPrivacyFix.CannotRun.Title", true));
     }
 
     [Fact]

@@ -90,8 +90,7 @@ public class WPAntiSpyTests
         TestEnvironment.UseNewRegistry();
         Assert.Equal(0, OSVersionInfo.BuildVersion);
 
-        using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
-            key.SetValue("CurrentBuildNumber", "22631");
+        TestEnvironment.UseNewRegistryWithWindowsBuild("22631");
 
         Assert.Equal(22631, OSVersionInfo.BuildVersion);
     }
