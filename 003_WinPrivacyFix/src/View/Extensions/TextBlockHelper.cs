@@ -414,7 +414,7 @@ namespace WinPrivacyFix.View.Extensions
             return (bool) obj.GetValue(ShowBadgeProperty);
         }
 
-        public static void SetShowBadge(DependencyObject obj, Style value)
+        public static void SetShowBadge(DependencyObject obj, bool value)
         {
             obj.SetValue(ShowBadgeProperty, value);
         }
