@@ -36,8 +36,7 @@ namespace WinPrivacyFix
 
             builder.RegisterType<WinPrivacyService>().AsSelf().As<IStartable>().SingleInstance();
             builder.RegisterType<AppVersionService>().SingleInstance();
-            // Created with the container, so its ShowWindowsWarning subscription exists from the start.
-            builder.RegisterType<AbMessageBoxService>().As<IMessageBoxService>().SingleInstance().AutoActivate();
+            builder.RegisterType<AbMessageBoxService>().As<IMessageBoxService>().SingleInstance();
             builder.RegisterType<AbMessageBoxDisplayer>().As<IMessageBoxDisplayer>();
             builder.RegisterType<AppResourceProvider>().As<IAppResourceProvider>();
 
@@ -50,7 +49,11 @@ namespace WinPrivacyFix
             builder.RegisterType<OneClickOptimizationViewModel>();
             builder.RegisterType<WindowsWarningViewModel>();
 
-            return builder.Build(Autofac.Builder.ContainerBuildOptions.IgnoreStartableComponents);
+            var container = builder.Build(Autofac.Builder.ContainerBuildOptions.IgnoreStartableComponents);
+            // Created now, as that build option skips auto-activation too, so its ShowWindowsWarning
+            // subscription exists before MainWindow_Loaded publishes.
+            container.Resolve<IMessageBoxService>();
+            return container;
         }
 
         /// <summary>
