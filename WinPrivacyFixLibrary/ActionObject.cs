@@ -51,7 +51,10 @@ namespace WinPrivacyFixLibrary
 
         public States WindowsDefaultState => StateOf(DefaultWindowsState);
 
-        public States RecommendedState => _recommended ? StateOf(true) : States.Experimental;
+        /// <summary>
+        /// For the service this is given in the view model's inverted reading, in which Running means stopped.
+        /// </summary>
+        public States RecommendedState => !_recommended ? States.Experimental : IsService ? States.Running : StateOf(true);
 
         private bool IsService => Feature == WPAntiSpy.Feature.TelemetryService;
 

@@ -8,10 +8,10 @@ namespace WinPrivacyFixLibrary.Enums
         /// <summary>
         /// Never changed by one-click.
         /// </summary>
-        Uncategorized,
-        Essential,
-        Recommended,
-        App,
-        Advanced
+        Uncategorized = 0,
+        Essential = 2,
+        Recommended = 6,
+        App = 3,
+        Advanced = 1
     }
 }

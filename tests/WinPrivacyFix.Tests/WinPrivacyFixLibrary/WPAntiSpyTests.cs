@@ -51,6 +51,7 @@ public class WPAntiSpyTests
         Assert.Equal(States.Stopped, service.CurrentState);
         Assert.True(service.NeedReboot());
         Assert.Equal(SetStates.Invert, service.SetOnState);
+        Assert.Equal(States.Running, service.RecommendedState);
 
         Assert.Equal(Status.todo, service.SetOff().status);
         Assert.Equal(States.Running, service.CurrentState);
