@@ -361,8 +361,9 @@ namespace CytaLin
         /// </summary>
         private IEnumerable<string> GetPropertyInfos(object o, string parent = null)
         {
-            // o must not be null: a nested property whose value is null throws here, and the whole
-            // dump stops in LogAppInformation's catch.
+            // A nested property whose value is null has nothing to dump.
+            if (o == null) yield break;
+
             var type = o.GetType();
 
             var props = type.GetProperties(BindingFlags.Instance | BindingFlags.Public);

@@ -36,6 +36,7 @@ namespace CytaLin.Logger
         private int _maximumTargetCount;
         private int _maximumTargetSize;
         private bool _isUnlocked;
+        private string _loggerName;
 
         public bool IsUnlocked => _isUnlocked;
         public CytaLinStatus Status => _status;
@@ -74,6 +75,7 @@ namespace CytaLin.Logger
             _maximumTargetCount = maximumTargetCount;
             _maximumTargetSize = maximumTargetSize;
             _currentTarget = target;
+            _loggerName = loggerName;
 
             if (target != null)
             {
@@ -95,12 +97,16 @@ namespace CytaLin.Logger
 
             Hierarchy rep;
 
-            // Creating a repository that already exists throws in log4net, so a named logger can
-            // be started once per process.
+            // Creating a repository that already exists throws in log4net, so a named logger that
+            // is started again reuses its repository.
             if(loggerName == Log.DEFAULT_LOGGER_NAME)
             {
                 // 1) container for multiple loggers
                 rep = (Hierarchy) LogManager.GetRepository();
+            }
+            else if (LoggerManager.RepositorySelector.ExistsRepository(loggerName))
+            {
+                rep = (Hierarchy)LogManager.GetRepository(loggerName);
             }
             else
             {
@@ -218,9 +224,8 @@ namespace CytaLin.Logger
             // Startup opens the file again with this locking model.
             _lockingModel = lockingModel;
 
-            // The logger name is not passed, so a restarted logger always uses the default
-            // repository and name.
-            Startup(_appInformation, _currentLogLevel, _currentTarget, _bufferedLogItemsCount, _maximumTargetCount, _maximumTargetSize);
+            // A restarted logger keeps its repository and name.
+            Startup(_appInformation, _currentLogLevel, _currentTarget, _bufferedLogItemsCount, _maximumTargetCount, _maximumTargetSize, _loggerName);
         }
 
         public List<string> FetchBufferedLogItems()

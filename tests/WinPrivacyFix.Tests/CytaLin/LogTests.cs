@@ -49,6 +49,36 @@ public class LogTests
     }
 
     [Fact]
+    public void Shutdown_returns_once_every_pending_line_is_in_the_file()
+    {
+        var path = TestEnvironment.NewTempPath(".log");
+        var log = NewLog(path);
+
+        for (var i = 0; i < 500; i++)
+            log.Info("line " + i);
+        log.Shutdown();
+
+        Assert.Contains("line 499", File.ReadAllText(path));
+    }
+
+    [Fact]
+    public void A_named_logger_starts_again_after_shutdown_and_keeps_its_own_repository_when_unlocked()
+    {
+        var name = "Named" + Guid.NewGuid();
+        new Log(null, null, target: TestEnvironment.NewTempPath(".log"), loggerName: name, logSystemInformation: false).Shutdown();
+
+        var named = new Log(null, null, target: TestEnvironment.NewTempPath(".log"), loggerName: name, logSystemInformation: false);
+        named.Unlock();
+        var other = NewLog(TestEnvironment.NewTempPath(".log"));
+        other.Info("default logger");
+        var items = named.FetchBufferedLogItems();
+        other.Shutdown();
+        named.Shutdown();
+
+        Assert.DoesNotContain(items, i => i.Contains("default logger"));
+    }
+
+    [Fact]
     public void Messages_below_the_level_are_dropped_and_the_buffer_keeps_the_newest()
     {
         var log = NewLog(TestEnvironment.NewTempPath(".log"), CytaLinLevel.Warn, buffered: 2);
@@ -92,8 +122,6 @@ public class LogTests
 
         log.Lock();
         Assert.False(log.IsUnlocked);
-        // The released appender closes in the background and may touch the file once more.
-        Thread.Sleep(500);
         Assert.False(await FileComesBackAfterDelete(log, path, "locked"));
         log.Shutdown();
     }

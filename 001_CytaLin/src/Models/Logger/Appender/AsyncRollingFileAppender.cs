@@ -52,11 +52,10 @@ namespace CytaLin.Models.Logger.Appender
         /// closingAppend causes the appender to append filled buffer to a file 
         /// before the current appender closing.
         /// </summary>
-        protected override async void OnClose()
+        protected override void OnClose()
         {
-            // async void: the base close runs after the await, so Close returns before the file is
-            // closed.
-            await Flush();
+            // Waits for the queue to drain, so Close returns only once the file is closed.
+            Flush().Wait();
             _onClosing = true;
             // Waits up to 10 seconds for the writer loop to stop, then closes anyway.
             _manualResetEvent.WaitOne(System.TimeSpan.FromSeconds(10));
@@ -65,9 +64,10 @@ namespace CytaLin.Models.Logger.Appender
 
         private void FlushQueue()
         {
-            // Spins without waiting or locking until the writer has taken every pending event.
+            // Polls every 10 ms until the writer has taken every pending event.
             while (_pendingTasks.Count > 0)
             {
+                Thread.Sleep(10);
             }
         }
 
