@@ -144,8 +144,8 @@ public sealed class WinPrivacyService : IStartable
       bool erroredOptimizing = false;
       bool erroredGrantingAccess = false;
 
-      // Walks every tweak, not only the filtered ActionObjects.
-      foreach (var ao in _antiSpy.ActionObjects)
+      // Walks only the ActionObjects that the version filter kept for this Windows build.
+      foreach (var ao in ActionObjects)
       {
         if (_cancellationTokenSource.IsCancellationRequested)
           break;

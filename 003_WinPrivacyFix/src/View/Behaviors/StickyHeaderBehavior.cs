@@ -41,6 +41,11 @@ namespace WinPrivacyFix.View.Behaviors
             this.AssociatedObject.LayoutUpdated += OnLayoutUpdated;
         }
 
+        protected override void OnDetaching()
+        {
+            this.AssociatedObject.LayoutUpdated -= OnLayoutUpdated;
+        }
+
         void OnLayoutUpdated(object sender, EventArgs e)
         {
             var currentHcc = GetFirstVisibleItem<HeaderedContentControl>();

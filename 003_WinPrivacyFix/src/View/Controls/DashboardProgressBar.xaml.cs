@@ -37,6 +37,8 @@ namespace WinPrivacyFix.View.Controls
         public DashboardProgressBar()
         {
             this.InitializeComponent();
+            // Each instance gets its own list, so a stop added in RenderArcs stays in this control.
+            SetCurrentValue(GradientsProperty, new List<GradientStop>());
             // The designer gets no Loaded hook, so nothing is drawn there.
             if (DesignerProperties.GetIsInDesignMode(this)) return;
             Loaded += (o, args) => { RenderArcs(); };
@@ -371,10 +373,11 @@ namespace WinPrivacyFix.View.Controls
                     if (this.UseGradient)
                     {
                         // This needs Gradients to be non-null and CircleForeground to be a
-                        // SolidColorBrush, or this line throws. The added stop stays in Gradients,
-                        // so once OverallCount exceeds CurrentCount, later renders take the branch
-                        // above.
-                        this.Gradients.Add(new GradientStop(((SolidColorBrush)this.CircleForeground).Color, 0));
+                        // SolidColorBrush, or this line throws. The stop is added once and stays
+                        // in Gradients, so once OverallCount exceeds CurrentCount, later renders
+                        // take the branch above.
+                        if (this.Gradients.Count == 0)
+                            this.Gradients.Add(new GradientStop(((SolidColorBrush)this.CircleForeground).Color, 0));
                         this.CreateGradientArcs(this.CurrentCount, this.OverallCount);
                         this.GradientArcs = new ObservableCollection<Path>(this._tempPathList);
                     }
@@ -391,12 +394,13 @@ namespace WinPrivacyFix.View.Controls
             var startPoint = this.CalculateArcPoint(startingAngle, this.Radius);
             var endPoint = this.CalculateArcPoint(endingAngle, radius);
             
-            // The height is updated only when both end angles leave a remainder below 180. That is
-            // the lower half, since screen Y grows downward, and negative remainders also pass.
-            // Otherwise the previous height is kept, which is 0 before the first update. With
+            // The lower end point gives the height only when both end angles leave a remainder
+            // below 180. That is the lower half, since screen Y grows downward, and negative
+            // remainders also pass. Otherwise the whole path height is used, as for X. With
             // radius 50, OverlayThickness 8, shown 360 and offset 0, both angles are 0 and the
             // height is 54.
             if (startingAngle % 360 < 180 && endingAngle % 360 < 180) this._calculatedPathHeight = startPoint.Y > endPoint.Y ? startPoint.Y : endPoint.Y;
+            else this._calculatedPathHeight = radius * 2 + this.OverlayThickness;
 
         }
 
@@ -476,9 +480,9 @@ namespace WinPrivacyFix.View.Controls
         {
             var fractionIncrement = this.CircleShownAngle * this.Transition;
             // Transition must be above 0; with a zero step j never advances. Each piece is one
-            // band of solid colour. The pieces start at one band regardless of startAngle, each
-            // overlaps the last by half a degree, and the loop stops a band short of the value.
-            for (var j = fractionIncrement; j < currentValueAngle - fractionIncrement; j += fractionIncrement)
+            // band of solid colour. The pieces start one band past startAngle, each overlaps the
+            // last by half a degree, and the loop stops a band short of the value.
+            for (var j = startAngle + fractionIncrement; j < currentValueAngle - fractionIncrement; j += fractionIncrement)
             {
                 this.RenderGradientArc(startAngle, j, currentGradient, currentGradient);
                 // The half-degree step back makes neighbouring arcs overlap instead of just
@@ -529,6 +533,9 @@ namespace WinPrivacyFix.View.Controls
         {
             var radius = this.Radius;
             var offsetAngle = this.CircleOffsetAngle;
+            // A full circle would put start and end on the same point, which draws nothing, so the
+            // span stops just short of 360.
+            if (endAngle - startAngle >= 360) endAngle = startAngle + 359.99;
             var startPoint = this.CalculateArcPoint(startAngle + offsetAngle, radius);
             var endPoint = this.CalculateArcPoint(endAngle + offsetAngle, radius);
             // The stroke straddles the circle line, so the box adds the full thickness: radius 50
@@ -544,8 +551,7 @@ namespace WinPrivacyFix.View.Controls
             // Two arcs join any pair of points on the circle, and this picks the one over 180
             // degrees.
             arc.IsLargeArc = (endAngle - startAngle) >= 180;
-            // Clockwise matches angles growing clockwise on screen. A span of 360 puts start and
-            // end on the same point.
+            // Clockwise matches angles growing clockwise on screen.
             arc.SweepDirection = (endAngle - startAngle) < 360 ?  SweepDirection.Clockwise : SweepDirection.Counterclockwise;
         }
 

@@ -44,11 +44,12 @@ namespace WinPrivacyFix.View.Converters
 				MultiBoolToVisibilityOption option = (MultiBoolToVisibilityOption) parameter;
 			}
 
-			if (!(bool) values[0])
+			// A value that is not a bool yet, such as an unset one while sources load, counts as false.
+			if (!(values[0] is true))
 			{
 				return Visibility.Collapsed;
 			}
-			return values.Skip(1).ToArray().Any(x => (bool) x) ? Visibility.Visible : Visibility.Collapsed;
+			return values.Skip(1).ToArray().Any(x => x is true) ? Visibility.Visible : Visibility.Collapsed;
 		}
 
 		public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

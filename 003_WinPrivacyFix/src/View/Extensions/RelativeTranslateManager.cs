@@ -33,6 +33,13 @@ namespace WinPrivacyFix.View.Extensions
         public static readonly DependencyProperty BoundaryOffsetProperty =
             DependencyProperty.RegisterAttached("BoundaryOffset", typeof(Thickness?), typeof(RelativeTranslateManager), new PropertyMetadata(null, OnBoundaryOffsetChanged));
 
+        /// <summary>
+        /// The handler that a reference element's SizeChanged calls for this target, kept so the
+        /// same one can be removed when the reference changes.
+        /// </summary>
+        private static readonly DependencyProperty ReferenceSizeChangedHandlerProperty =
+            DependencyProperty.RegisterAttached("ReferenceSizeChangedHandler", typeof(SizeChangedEventHandler), typeof(RelativeTranslateManager));
+
         public static TranslateTransform GetRenderTransform(DependencyObject obj)
         {
             return (TranslateTransform) obj.GetValue(RenderTransformProperty);
@@ -125,6 +132,15 @@ namespace WinPrivacyFix.View.Extensions
             UpdateRenderTranslation(targetElement);
         }
 
+        /// <summary>
+        /// One method for the target's own origin and size changes, so the same handler can be
+        /// removed again.
+        /// </summary>
+        private static void TargetElement_Changed(object sender, EventArgs e)
+        {
+            UpdateRenderTranslation((FrameworkElement) sender);
+        }
+
         private static void OnReferenceElementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (!(d is FrameworkElement targetElement))
@@ -135,14 +151,21 @@ namespace WinPrivacyFix.View.Extensions
 
             // Without a reference element, the target measures against its own size.
             var newReferenceElement = (FrameworkElement) e.NewValue ?? targetElement;
+            var handler = (SizeChangedEventHandler) targetElement.GetValue(ReferenceSizeChangedHandlerProperty);
+            if (handler == null)
+            {
+                handler = (sender, args) => UpdateRenderTranslation(targetElement);
+                targetElement.SetValue(ReferenceSizeChangedHandlerProperty, handler);
+            }
+
             if (e.OldValue is FrameworkElement oldReferenceElement)
             {
-                oldReferenceElement.SizeChanged -= (sender, args) => UpdateRenderTranslation(targetElement);
+                oldReferenceElement.SizeChanged -= handler;
             }
 
             // Offsets scale with the reference size, so every resize of the reference must move
             // the target.
-            newReferenceElement.SizeChanged += (sender, args) => UpdateRenderTranslation(targetElement);
+            newReferenceElement.SizeChanged += handler;
             UpdateRenderTranslation(targetElement);
         }
 
@@ -168,24 +191,23 @@ namespace WinPrivacyFix.View.Extensions
                 DependencyPropertyDescriptor.FromProperty(UIElement.RenderTransformOriginProperty, typeof(UIElement));
             if ((RelativeTranslateMode) e.OldValue == RelativeTranslateMode.OriginToBoundary)
             {
-                descriptor.RemoveValueChanged(targetElement,
-                    (sender, args) => UpdateRenderTranslation(targetElement));
+                descriptor.RemoveValueChanged(targetElement, TargetElement_Changed);
             }
             else if ((RelativeTranslateMode) e.NewValue == RelativeTranslateMode.OriginToBoundary)
             {
-                descriptor.AddValueChanged(targetElement, (sender, args) => UpdateRenderTranslation(targetElement));
+                descriptor.AddValueChanged(targetElement, TargetElement_Changed);
             }
 
             if ((RelativeTranslateMode) e.OldValue != RelativeTranslateMode.CenterToBoundary)
             {
-                targetElement.SizeChanged -= (sender, args) => UpdateRenderTranslation(targetElement);
+                targetElement.SizeChanged -= TargetElement_Changed;
             }
 
             // Every mode except CenterToBoundary also uses the target's own size, so the target's
             // resizes must trigger an update.
             if ((RelativeTranslateMode) e.NewValue != RelativeTranslateMode.CenterToBoundary)
             {
-                targetElement.SizeChanged += (sender, args) => UpdateRenderTranslation(targetElement);
+                targetElement.SizeChanged += TargetElement_Changed;
             }
 
             UpdateRenderTranslation(targetElement);

@@ -104,7 +104,8 @@ namespace WinPrivacyFix.View.Extensions
             }
 
             // Detach before restoring and attach after applying, so writing the cased text does
-            // not itself re-enter OnTextChanged.
+            // not itself re-enter OnTextChanged. Only leaving Original attaches, so a switch
+            // between two cases keeps the one handler.
             if (TextCase.Original.Equals(e.NewValue))
             {
                 dpd.RemoveValueChanged(d, OnTextChanged);
@@ -113,7 +114,8 @@ namespace WinPrivacyFix.View.Extensions
             else
             {
                 ApplyTextCase(d);
-                dpd.AddValueChanged(d, OnTextChanged);
+                if (TextCase.Original.Equals(e.OldValue))
+                    dpd.AddValueChanged(d, OnTextChanged);
             }
         }
 
@@ -324,6 +326,8 @@ namespace WinPrivacyFix.View.Extensions
 
             if (e.NewValue.Equals(true))
             {
+                // The element's own tooltip is what detection restores while the text fits.
+                textBlock.SetValue(_originalToolTipPropertyKey, textBlock.ToolTip);
                 textBlock.SizeChanged += TextBlock_SizeChanged;
             }
             else

@@ -119,6 +119,9 @@ namespace WinPrivacyFix.ViewModel.ViewModels
             InitializeViewModels();
 
             Progress = _winPrivacyService.CalculateProgress();
+            // A progress of 0 equals the field's default and raises no change, so the text is
+            // built here as well.
+            UpdateDataProtectionText();
 
             ShowOneClickCommand = new RelayCommand(ShowOneClick);
 
