@@ -192,7 +192,7 @@ public static class ApplicationPathHelper
 			throw new ArgumentException("SetupAppIdPlaceholder in AppInformation is not set");
 		}
 
-		// Get all users Registry32-Key
+		// Get all users Registry32-Key, else the current user's
 		var key = GetProgramKey(log, RegistryView.Registry32, appInfo.SetupAppId + "_is1");
 		if (key == null)
 		{
@@ -202,6 +202,7 @@ public static class ApplicationPathHelper
 		if (key != null)
 		{
 			string? path = key.GetValue("InstallLocation")?.ToString();
+			key.Dispose();
 			// Directory.Exists is false for null, so a key without InstallLocation falls through
 			// to the next view.
 			if (Directory.Exists(path))
@@ -222,6 +223,7 @@ public static class ApplicationPathHelper
 			if (key != null)
 			{
 				string? path = key.GetValue("InstallLocation")?.ToString();
+				key.Dispose();
 				if (Directory.Exists(path))
 				{
 					return path;
@@ -232,16 +234,17 @@ public static class ApplicationPathHelper
 		return null;
 	}
 
-	private static RegistryKey? GetProgramKey(ICytaLin? log, RegistryView view, string id, bool write = false)
+	private static RegistryKey? GetProgramKey(ICytaLin? log, RegistryView view, string id, bool write = false, RegistryHive hive = RegistryHive.LocalMachine)
 	{
 		try
 		{
-			RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view);
+			using RegistryKey key = RegistryKey.OpenBaseKey(hive, view);
 			// A missing uninstall key or program key yields null. Exceptions such as access denied
 			// are logged and also yield null.
-			RegistryKey subKey = key.OpenSubKey(_registryEntryUninstall, write);
+			using RegistryKey subKey = key.OpenSubKey(_registryEntryUninstall, write);
 			RegistryKey? programKey = subKey?.OpenSubKey(id, write);
-			return programKey;
+			// An install for the current user only keeps its uninstall key in that user's hive.
+			return programKey ?? (hive == RegistryHive.LocalMachine ? GetProgramKey(log, view, id, write, RegistryHive.CurrentUser) : null);
 		}
 		catch (Exception ex)
 		{

@@ -11,7 +11,8 @@ public static class ZippedXmlSerializationHelper
 {
 	/// <summary>
 	/// The archive is built in memory and copied to the file only after Finish has written the
-	/// central directory.
+	/// central directory. The file is opened, and an existing one emptied, only then, so a failed
+	/// serialization leaves it as it was.
 	/// </summary>
 	public static void SerializeToFileInZip(object obj, string name, string zip, string password = null)
 	{
@@ -19,25 +20,25 @@ public static class ZippedXmlSerializationHelper
 		{
 			using (ZipOutputStream zipStream = new ZipOutputStream(memStream))
 			{
+				// The password must be set before PutNextEntry, because entries are encrypted
+				// from that point on. Only null means no password here.
+				if (password != null)
+					zipStream.Password = password;
+
+				// Add new entry to output stream.
+				ZipEntry entry = new ZipEntry(name)
+				{
+					DateTime = DateTime.Now
+				};
+				zipStream.PutNextEntry(entry);
+				XmlSerializer serializer = new XmlSerializer(obj.GetType());
+				serializer.Serialize(zipStream, obj);
+				zipStream.CloseEntry();
+
+				zipStream.Finish();
+
 				using (FileStream fileStream = new FileStream(zip, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
 				{
-					// The password must be set before PutNextEntry, because entries are encrypted
-					// from that point on. Only null means no password here.
-					if (password != null)
-						zipStream.Password = password;
-
-					// Add new entry to output stream.
-					ZipEntry entry = new ZipEntry(name)
-					{
-						DateTime = DateTime.Now
-					};
-					zipStream.PutNextEntry(entry);
-					XmlSerializer serializer = new XmlSerializer(obj.GetType());
-					serializer.Serialize(zipStream, obj);
-					zipStream.CloseEntry();
-
-					zipStream.Finish();
-
 					// Writing left the position at the end, so rewind before copying.
 					memStream.Seek(0, SeekOrigin.Begin);
 					memStream.CopyTo(fileStream);

@@ -45,5 +45,10 @@ public class ApplicationPathHelperTests
         Assert.Equal(installFolder, ApplicationPathHelper.GetInstallFolderPath(appInformation));
         Assert.Equal(Path.Combine(installFolder, "NordaZa.exe"), ApplicationPathHelper.GetNordaZaPath(appInformation));
         Assert.Throws<ArgumentException>(() => ApplicationPathHelper.GetInstallFolderPath(new AppInformation { SetupAppId = "SetupAppIdPlaceholder" }));
+
+        // An install for the current user only.
+        using (var key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{user-id}_is1"))
+            key.SetValue("InstallLocation", installFolder);
+        Assert.Equal(installFolder, ApplicationPathHelper.GetInstallFolderPath(new AppInformation { SetupAppId = "{user-id}" }));
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using AlbeLix.Helper;
 using Xunit;
@@ -23,6 +24,10 @@ public class ZippedSerializationHelperTests
         Assert.Equal("xml", read.Name);
         Assert.Equal(new[] { 1, 2 }, read.Numbers);
         Assert.Null(ZippedXmlSerializationHelper.DeserializeFromFileInZip(typeof(Sample), "other.xml", zip, "secret"));
+
+        // An object that XML cannot serialize leaves the existing archive as it was.
+        Assert.ThrowsAny<Exception>(() => ZippedXmlSerializationHelper.SerializeToFileInZip(new Dictionary<string, int>(), "Data.xml", zip, "secret"));
+        Assert.Equal("xml", ((Sample)ZippedXmlSerializationHelper.DeserializeFromFileInZip(typeof(Sample), "Data.xml", zip, "secret")).Name);
     }
 
     [Fact]
