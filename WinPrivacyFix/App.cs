@@ -200,23 +200,23 @@ namespace WinPrivacyFix
                 try
                 {
                     var antispy = new WinPrivacyFixLibrary.WPAntiSpy();
-                    foreach (var actionObjects in antispy.ActionObjects)
+                    foreach (var actionObject in antispy.ActionObjects)
                     {
                         // A failing read skips only that feature, and the rest are still recorded.
                         try
                         {
-                            var status = actionObjects.IsSet().status;
+                            var status = actionObject.IsSet().status;
                             // On and DeActivated both count as active, matching the test in the
                             // /check branch.
                             if (status == WinPrivacyFixLibrary.WPState.StatusType.On ||
                                 status == WinPrivacyFixLibrary.WPState.StatusType.DeActivated)
                             {
-                                Settings.ActivatedFeatures.Add(actionObjects.Feature);
+                                Settings.ActivatedFeatures.Add(actionObject.Feature);
                             }
                         }
-                        catch (Exception ex2)
+                        catch (Exception ex)
                         {
-                            AbstractApplication.Log?.Info($"Couldnt read feature while trying to save list of features to settings", ex2);
+                            AbstractApplication.Log?.Info($"Couldnt read feature while trying to save list of features to settings", ex);
                         }
                     }
                 }

@@ -21,9 +21,9 @@ public static class ApplicationContactHelper
 	public static string GetContactUrl(Dialog dialog, AppInformation appInfo, string? userEmail)
 	{
 		string formName = dialog.ToString().ToLower();
-		string baseDictionary = GetContactUrlParameters(appInfo, userEmail);
+		string parameters = GetContactUrlParameters(appInfo, userEmail);
 
-		return string.Format(BaseContactUrl, appInfo.PromoTag.ToLower(), formName, baseDictionary);
+		return string.Format(BaseContactUrl, appInfo.PromoTag.ToLower(), formName, parameters);
 	}
 
 	private static string GetContactUrlParameters(AppInformation appInformation, string? userEmail)

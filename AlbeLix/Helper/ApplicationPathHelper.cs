@@ -22,8 +22,7 @@ public static class ApplicationPathHelper
 		// code, so the AppDomain base directory is used instead.
 		if (entryAssembly == null)
 		{
-			string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-			return baseDirectory;
+			return AppDomain.CurrentDomain.BaseDirectory;
 		}
 		return Path.GetDirectoryName(entryAssembly.Location);
 	}
@@ -68,17 +67,17 @@ public static class ApplicationPathHelper
 		}
 		// Layout is LocalAppData\CompanyName\AppName, with the company folder created before the
 		// app folder.
-		string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), appInformation.CompanyName);
-		if (!Directory.Exists(text))
+		string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), appInformation.CompanyName);
+		if (!Directory.Exists(path))
 		{
-			Directory.CreateDirectory(text);
+			Directory.CreateDirectory(path);
 		}
-		text = Path.Combine(text, appInformation.AppName);
-		if (!Directory.Exists(text))
+		path = Path.Combine(path, appInformation.AppName);
+		if (!Directory.Exists(path))
 		{
-			Directory.CreateDirectory(text);
+			Directory.CreateDirectory(path);
 		}
-		return text;
+		return path;
 	}
 
 	/// <summary>
@@ -91,16 +90,12 @@ public static class ApplicationPathHelper
 		{
 			throw new NullReferenceException("companyName is null or whitespace");
 		}
-		string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), companyName);
-		if (!Directory.Exists(text))
+		string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), companyName);
+		if (!Directory.Exists(path))
 		{
-			Directory.CreateDirectory(text);
+			Directory.CreateDirectory(path);
 		}
-		if (!Directory.Exists(text))
-		{
-			Directory.CreateDirectory(text);
-		}
-		return text;
+		return path;
 	}
 
 	/// <summary>
@@ -119,12 +114,12 @@ public static class ApplicationPathHelper
 		}
 		// GetCompanyLocalAppDataPath already creates the company level, so both levels exist on
 		// return. Company "C" and app "A" give "<LocalAppData>\C\A".
-		string text = Path.Combine(GetCompanyLocalAppDataPath(companyName), appName);
-		if (!Directory.Exists(text))
+		string path = Path.Combine(GetCompanyLocalAppDataPath(companyName), appName);
+		if (!Directory.Exists(path))
 		{
-			Directory.CreateDirectory(text);
+			Directory.CreateDirectory(path);
 		}
-		return text;
+		return path;
 	}
 
 	/// <summary>
@@ -133,12 +128,12 @@ public static class ApplicationPathHelper
 	/// <returns></returns>
 	public static string GetLanguageFolderPath()
 	{
-		string text = Path.Combine(GetApplicationPath(), "Assets");
-		if (!string.IsNullOrEmpty(text))
+		string path = Path.Combine(GetApplicationPath(), "Assets");
+		if (!string.IsNullOrEmpty(path))
 		{
-			text = Path.Combine(text, "Languages");
+			path = Path.Combine(path, "Languages");
 		}
-		return text;
+		return path;
 	}
 
 	public static string GetTranslatorPath()

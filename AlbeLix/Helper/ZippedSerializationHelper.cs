@@ -187,9 +187,7 @@ public static class ZippedJsonSerializationHelper
 						// first match.
 						zipFile.GetInputStream(entry).CopyTo(memoryStream);
 						string json = Encoding.UTF8.GetString(memoryStream.ToArray());
-						var temp = JsonSerializer.Deserialize<T>(json)!;
-							
-						return temp;
+						return JsonSerializer.Deserialize<T>(json)!;
 					}
 				}
 			}
