@@ -121,7 +121,7 @@ public sealed class AbMessageBoxService : IMessageBoxService, ILanguageProvider,
         return false;
       default:
         // With ReturnTrue, a cancel or close still reports true instead of null.
-        return cancelOptions.HasFlag(MessageBoxCancelOptions.ReturnTrue) ? (bool?)true : null;
+        return cancelOptions.HasFlag(MessageBoxCancelOptions.ReturnTrue) ? true : null;
     }
   }
 

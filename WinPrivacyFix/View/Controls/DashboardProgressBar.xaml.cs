@@ -694,9 +694,8 @@ namespace WinPrivacyFix.View.Controls
 
         private static Point ComputeCartesianCoordinate(double angle, double radius)
         {
-            // The factor is π/180. Angle 0 points right and 90 points down, because screen Y grows
-            // downward.
-            var angleInRadians = 0.017453292519943295 * angle;
+            // Angle 0 points right and 90 points down, because screen Y grows downward.
+            var angleInRadians = Math.PI / 180 * angle;
             var x = radius * Math.Cos(angleInRadians);
             var y = radius * Math.Sin(angleInRadians);
             return new Point(x, y);

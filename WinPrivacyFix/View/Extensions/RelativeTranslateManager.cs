@@ -21,11 +21,11 @@ namespace WinPrivacyFix.View.Extensions
         /// </summary>
         public static readonly DependencyProperty RenderTransformProperty =
             DependencyProperty.RegisterAttached("RenderTransform", typeof(TranslateTransform),
-                typeof(RelativeTranslateManager), new PropertyMetadata((object)null, OnRelativeRenderTransformChanged));
+                typeof(RelativeTranslateManager), new PropertyMetadata(null, OnRelativeRenderTransformChanged));
 
         public static readonly DependencyProperty ReferenceElementProperty =
             DependencyProperty.RegisterAttached("ReferenceElement", typeof(FrameworkElement),
-                typeof(RelativeTranslateManager), new PropertyMetadata((object)null, OnReferenceElementChanged));
+                typeof(RelativeTranslateManager), new PropertyMetadata(null, OnReferenceElementChanged));
 
         public static readonly DependencyProperty ModeProperty =
             DependencyProperty.RegisterAttached("Mode", typeof(RelativeTranslateMode), typeof(RelativeTranslateManager), new PropertyMetadata(RelativeTranslateMode.CenterToBoundary, OnModeChanged));
